@@ -140,6 +140,17 @@ public class LevelTests : World
         return drone.transform;
     }
 
+    /// <summary>
+    /// The vehicle leaves the zone and drives into it again.
+    /// </summary>
+    static void Reenter(Component vehicle)
+    {
+        MoveTo(vehicle, 0);
+        Run(0.1f);
+        MoveTo(vehicle, 0, 100);
+        Engine.Step(1 / 60f);
+    }
+
     static void AssertSpawned(Transform drone, Vector3 spawn, int offsetFrom, int offsetTo, float step)
     {
         Assert.InRange(drone.position.x - spawn.x, 0, step);
@@ -165,11 +176,8 @@ public class LevelTests : World
         Assert.False(car.GetComponent<BoxCollider>().isTrigger);
 
         Object.Destroy(controller);
-        var (manager, managerTarget, managerSpawn) = Zone<CarAIManager>(60);
-        MoveTo(vehicle, 0);
-        Run(0.1f);
-        MoveTo(vehicle, 0, 100);
-        Engine.Step(1 / 60f);
+        var (_, managerTarget, managerSpawn) = Zone<CarAIManager>(60);
+        Reenter(vehicle);
         AssertSpawned(car, managerSpawn, -8, 7, 0);
         Run(0.5f);
         MoveTo(vehicle, 0);
@@ -179,10 +187,8 @@ public class LevelTests : World
         Run(1.1f);
         Assert.Equal((managerTarget, false), (car.position, car.GetComponent<BoxCollider>().isTrigger));
 
-        MoveTo(vehicle, 0);
-        Run(0.1f);
         game.GameOver = true;
-        MoveTo(vehicle, 0, 100);
+        Reenter(vehicle);
         Run(0.5f);
         Assert.Equal(managerTarget, car.position);
     }
@@ -203,21 +209,16 @@ public class LevelTests : World
         Assert.Equal(parked, fighter.position);
 
         Object.Destroy(controller);
-        var (manager, _, managerSpawn) = Zone<FighterAIManager>(60);
-        MoveTo(vehicle, 0);
-        Run(0.1f);
-        MoveTo(vehicle, 0, 100);
-        Engine.Step(1 / 60f);
+        var (_, _, managerSpawn) = Zone<FighterAIManager>(60);
+        Reenter(vehicle);
         AssertSpawned(fighter, managerSpawn, -10, 9, 0);
         Run(1.1f);
         // A move started on the frame of arrival still lands one step after the parking.
         Assert.InRange(Vector3.Distance(parked, fighter.position), 0, 1.01f);
 
-        MoveTo(vehicle, 0);
-        Run(0.1f);
         Vector3 before = fighter.position;
         game.GameOver = true;
-        MoveTo(vehicle, 0, 100);
+        Reenter(vehicle);
         Run(0.5f);
         Assert.Equal(before, fighter.position);
     }

@@ -75,11 +75,11 @@ public class MenuTests : World
     [Fact]
     public void MusicPlaysWithoutRestartingAndStops()
     {
-        Make<GlobalController>("GlobalController", g => { g.MusicVolume = 0.4f; });
+        Make<GlobalController>("GlobalController", g => { g.NewGame = true; g.MusicVolume = 0.4f; });
         var music = Make<SoundMusicController>("MusicController", m => { m.MusicAudioClips = Clips(2); m.GetComponent<AudioSource>().volume = 0.5f; });
         var source = music.GetComponent<AudioSource>();
         Engine.Step(1 / 60f);
-        Assert.Equal(1f, source.volume);
+        Assert.Equal(0.4f, source.volume);
 
         music.PlayMusic(1, false);
         Assert.Same(music.MusicAudioClips[1], source.clip);

@@ -26,12 +26,13 @@ namespace BazaarInAppBilling
     public class StoreHandler : MonoBehaviour
     {
         /// <summary>
-        /// The error code a refused purchase reports: the shop shows it in its error dialog.
+        /// Stand-in only: the error code a refused purchase reports; the shop shows it in its error
+        /// dialog.
         /// </summary>
         public const int PaymentRefused = 1;
 
         /// <summary>
-        /// The error code of an inventory check that finds nothing.
+        /// Stand-in only: the error code of an inventory check that finds nothing.
         /// </summary>
         public const int NotInInventory = 8;
 

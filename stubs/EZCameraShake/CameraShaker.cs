@@ -43,18 +43,21 @@ namespace EZCameraShake
         /// <summary>
         /// A sustained shake that fades in over fadeInTime (0: at once).
         /// </summary>
-        public CameraShakeInstance StartShake(float magnitude, float roughness, float fadeInTime) =>
-            Add(new CameraShakeInstance(this, magnitude, roughness), fadeInTime);
+        public CameraShakeInstance StartShake(float magnitude, float roughness, float fadeInTime)
+        {
+            var shake = new CameraShakeInstance(this, magnitude, roughness);
+            shake.StartFadeIn(fadeInTime);
+            return shake;
+        }
 
         /// <summary>
         /// A shake that fades in, then out over fadeOutTime, and is dropped afterwards.
         /// </summary>
-        public CameraShakeInstance ShakeOnce(float magnitude, float roughness, float fadeInTime, float fadeOutTime) =>
-            Add(new CameraShakeInstance(this, magnitude, roughness) { DeleteOnInactive = true, fadeOutAfterFadeIn = fadeOutTime }, fadeInTime);
-
-        CameraShakeInstance Add(CameraShakeInstance shake, float fadeInTime)
+        public CameraShakeInstance ShakeOnce(float magnitude, float roughness, float fadeInTime, float fadeOutTime)
         {
-            shake.StartFadeIn(fadeInTime);
+            CameraShakeInstance shake = StartShake(magnitude, roughness, fadeInTime);
+            shake.DeleteOnInactive = true;
+            shake.fadeOutAfterFadeIn = fadeOutTime;
             return shake;
         }
 
