@@ -73,24 +73,31 @@ public class MenuTests : World
     }
 
     [Fact]
-    public void MusicPlaysWithoutRestartingAndStops()
+    public void MusicPlaysWithoutRestartingSwitchesTracksAndStops()
     {
         Make<GlobalController>("GlobalController", g => { g.NewGame = true; g.MusicVolume = 0.4f; });
-        var music = Make<SoundMusicController>("MusicController", m => { m.MusicAudioClips = Clips(2); m.GetComponent<AudioSource>().volume = 0.5f; });
+        var music = Make<SoundMusicController>("MusicController", m => { m.MusicAudioClips = new[] { Clip(2), Clip(4) }; m.GetComponent<AudioSource>().volume = 0.5f; });
         var source = music.GetComponent<AudioSource>();
         Engine.Step(1 / 60f);
         Assert.Equal(0.4f, source.volume);
 
+        music.PlayMusic(0, true);
+        Assert.Same(music.MusicAudioClips[0], source.clip);
+        Run(3);
+        Assert.True(source.loop && source.isPlaying);
         music.PlayMusic(1, false);
-        Assert.Same(music.MusicAudioClips[1], source.clip);
-        Run(1.5f);
+        Run(3.9f);
+        Assert.True(source.isPlaying);
+        Run(0.2f);
+        Assert.False(source.isPlaying);
+
         music.PlayMusic(1, false);
-        Run(0.6f);
+        Run(3);
+        music.PlayMusic(1, false);
+        Run(1.1f);
         Assert.False(source.isPlaying);
 
         music.PlayMusic(0, true);
-        Run(3);
-        Assert.True(source.loop && source.isPlaying);
         music.StopMusic();
         Assert.False(source.isPlaying);
     }

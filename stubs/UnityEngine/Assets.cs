@@ -23,14 +23,23 @@ namespace UnityEngine
 
     /// <summary>
     /// Play on an enabled source with a clip plays it for clip.length seconds of game time (for ever
-    /// when loop is set); Stop, or disabling the source, ends it.
+    /// when loop is set); Stop, disabling the source, or giving it another clip ends it.
     /// </summary>
     public sealed class AudioSource : Behaviour
     {
         bool playing;
         double startTime;
+        AudioClip current;
 
-        public AudioClip clip { get; set; }
+        public AudioClip clip
+        {
+            get => current;
+            set
+            {
+                playing &= ReferenceEquals(value, current);
+                current = value;
+            }
+        }
 
         public float volume { get; set; } = 1f;
 
