@@ -73,6 +73,7 @@ public class VehicleSelectionController : MonoBehaviour
         // Same label SetParameters and MainButton show for an owned vehicle.
         mainButtonText.text = "ÏI•Î";
         mainButton.interactable = false;
+        totalCoinText.text = globalController.coinCount.ToString();
     }
 
     /// <summary>
@@ -473,6 +474,7 @@ public class VehicleSelectionController : MonoBehaviour
     {
         ButtonSoundEffect();
         BalanceErrorDialogeBox.SetActive(false);
+        vehiclePanel.SetActive(true);
     }
 
     public void BalanceErrorBuyButton()

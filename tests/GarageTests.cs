@@ -47,7 +47,7 @@ public class GarageTests : World
     [Fact]
     public void BrowsingShowsOneVehicleWithItsTitleAndPrice()
     {
-        Assert.Equal((0, "Jeep", false, false, true, false), (Shown(), title.text, priceBox.activeSelf, main.interactable, next.interactable, previous.interactable));
+        Assert.Equal((0, "Jeep", "500", false, false, true, false), (Shown(), title.text, coins.text, priceBox.activeSelf, main.interactable, next.interactable, previous.interactable));
 
         garage.ChangeVehicle(1);
         Assert.Equal((1, "Truck", "300", true, true, true, true), (Shown(), title.text, price.text, priceBox.activeSelf, main.interactable, next.interactable, previous.interactable));
@@ -78,7 +78,7 @@ public class GarageTests : World
         garage.MainButton();
         Assert.Equal((200, false, false, true), (control.coinCount, control.purchasedVehicle3, panel.activeSelf, balanceDialog.activeSelf));
         garage.BalanceErrorSkipButton();
-        Assert.False(balanceDialog.activeSelf);
+        Assert.Equal((false, true), (balanceDialog.activeSelf, panel.activeSelf));
 
         garage.OnSelectReturnButton();
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
