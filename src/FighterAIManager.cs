@@ -59,10 +59,9 @@ public class FighterAIManager : MonoBehaviour
         }
     }
 
+    // Moves at once, inside the physics step that started it, so each step moves the fighter once.
     IEnumerator MoveFighter()
     {
-        yield return new WaitForSeconds(0);
-
         float Step = speed * Time.deltaTime;
         Fighter.position = Vector3.MoveTowards(Fighter.position, Target.position, Step);
 
@@ -72,5 +71,7 @@ public class FighterAIManager : MonoBehaviour
             Fighter.transform.position = new Vector3(this.transform.position.x, this.transform.position.y - 500,
                 this.transform.position.z);
         }
+
+        yield return new WaitForSeconds(0);
     }
 }

@@ -213,8 +213,7 @@ public class LevelTests : World
         Reenter(vehicle);
         AssertSpawned(fighter, managerSpawn, -10, 9, 0);
         Run(1.1f);
-        // A move started on the frame of arrival still lands one step after the parking.
-        Assert.InRange(Vector3.Distance(parked, fighter.position), 0, 1.01f);
+        Assert.Equal(parked, fighter.position);
 
         Vector3 before = fighter.position;
         game.GameOver = true;
