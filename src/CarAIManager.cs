@@ -47,7 +47,7 @@ public class CarAIManager : MonoBehaviour
     /// </summary>
     void OnTriggerStay(Collider other)
     {
-        if (Car == null)
+        if (FindObjectOfType<GameController>().GameOver == true || Car == null)
         {
             DrivingState = false;
             StopCoroutine(MoveCarCo);
@@ -74,12 +74,11 @@ public class CarAIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// This is a one-shot move: after one yield it advances the car a single step and finishes.
-    /// deltaTime is read when it resumes.
+    /// This is a one-shot move: it advances the car a single step at once, inside the physics step
+    /// that started it, so no move is left pending for a later frame.
     /// </summary>
     IEnumerator MoveCar()
     {
-        yield return new WaitForSeconds(0);
         float step = speed * Time.deltaTime;
         Car.position = Vector3.MoveTowards(Car.position, Target.position, step);
         if (Car.position == Target.position)
@@ -87,6 +86,7 @@ public class CarAIManager : MonoBehaviour
             DrivingState = false;
             Car.GetComponent<BoxCollider>().isTrigger = false;
         }
+        yield return new WaitForSeconds(0);
         yield return null;
     }
 }
