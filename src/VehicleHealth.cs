@@ -137,6 +137,9 @@ public class VehicleHealth : MonoBehaviour
 			healthCountText.text = healthCount.ToString();
 
 			EnterTrigger = true;
+			DelayTime = 0;
+
+			StartCoroutine (AccidentExplosion ());
 		}
 
 	}

@@ -85,19 +85,22 @@ public class LevelTests : World
     }
 
     [Fact]
-    public void ACarHitExplodesAndAMotorCycleHitTakesAllHealth()
+    public void ACarOrMotorCycleHitExplodes()
     {
         VehicleHealth rider = Vehicle(), driver = Vehicle(50);
-        Box("MotorCycle", Vector3.zero, true);
-        Engine.Step(1 / 60f);
-        Assert.Equal(("0", false), (rider.healthCountText.text, game.GameOver));
-
         Box("Car", new Vector3(50, 0, 0), true);
         Engine.Step(1 / 60f);
         Assert.Equal("0", driver.healthCountText.text);
         Engine.Step(1 / 60f);
         Assert.Equal((true, 5, false, true), (game.GameOver, game.MessageIndex, (bool)driver, (bool)rider));
         Assert.Equal(new Vector3(50, 0, 0), Wreck().transform.position);
+
+        (game.GameOver, game.MessageIndex) = (false, 0);
+        Box("MotorCycle", Vector3.zero, true);
+        Engine.Step(1 / 60f);
+        Assert.Equal(("0", false), (rider.healthCountText.text, game.GameOver));
+        Engine.Step(1 / 60f);
+        Assert.Equal((true, 5, false), (game.GameOver, game.MessageIndex, (bool)rider));
     }
 
     [Fact]
