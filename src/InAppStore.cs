@@ -442,6 +442,9 @@ public class InAppStore : MonoBehaviour
 
     private void OnServiceInitializationFailed(int errorCode, string message)
     {
+        loadingDialog.SetActive(false);
+        panels[2].SetActive(true);
+
         txtResult.text = $"Initialization Failed. ErrorCode: {errorCode}, {message}\n" + txtResult.text;
     }
 

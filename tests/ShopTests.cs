@@ -112,6 +112,12 @@ public class ShopTests : World
     [Fact]
     public void CoinPackagesLoadPricesAndAreRefusedUnpaid()
     {
+        store.FailToStartInTest(true);
+        shop.CoinTabButton();
+        Assert.Equal(("001", false), (Panels(), shop.loadingDialog.activeSelf));
+        Assert.StartsWith($"Initialization Failed. ErrorCode: {StoreHandler.ServiceUnavailable}, ", shop.txtResult.text);
+
+        store.FailToStartInTest(false);
         shop.CoinTabButton();
         Assert.Equal(("001", "001", false), (Panels(), Marked(), shop.loadingDialog.activeSelf));
         Assert.Equal(new[] { "2500  تومان", "9000  تومان", "0  تومان" }, shop.priceTexts.Select(text => text.text));

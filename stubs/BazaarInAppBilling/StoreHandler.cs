@@ -36,6 +36,11 @@ namespace BazaarInAppBilling
         /// </summary>
         public const int NotInInventory = 8;
 
+        /// <summary>
+        /// Stand-in only: the error code of a billing service that fails to start.
+        /// </summary>
+        public const int ServiceUnavailable = 2;
+
         public static StoreHandler instance;
 
         public Product[] products;
@@ -43,6 +48,7 @@ namespace BazaarInAppBilling
 
         readonly Dictionary<string, Purchase> inventory = new Dictionary<string, Purchase>();
         bool pays;
+        bool failsToStart;
 
         void Awake()
         {
@@ -58,8 +64,22 @@ namespace BazaarInAppBilling
             pays = pay;
         }
 
+        /// <summary>
+        /// Stand-in only, for a test's own call: makes the billing service fail to start, as on a
+        /// device without the store. Off by default.
+        /// </summary>
+        public void FailToStartInTest(bool fail)
+        {
+            failsToStart = fail;
+        }
+
         public void InitializeBillingService(Action<int, string> onFailed, Action onSuccess)
         {
+            if (failsToStart)
+            {
+                onFailed(ServiceUnavailable, "The billing service is unavailable.");
+                return;
+            }
             onSuccess();
         }
 
