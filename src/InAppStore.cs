@@ -90,7 +90,7 @@ public class InAppStore : MonoBehaviour
         while (aAmount > bAmount)
         {
             var add = Mathf.CeilToInt(speed * Time.deltaTime);
-            add = Mathf.Min(aAmount, add);
+            add = Mathf.Min(aAmount - bAmount, add);
             aAmount -= add;
             coinCountText.text = aAmount.ToString();
             yield return null;
@@ -519,6 +519,7 @@ public class InAppStore : MonoBehaviour
                 BuyProduct(globalController.selectedProductIndex);
                 break;
             case 9:
+                panels[2].SetActive(true);
                 break;
 
             case 1:

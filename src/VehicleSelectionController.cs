@@ -525,14 +525,13 @@ public class VehicleSelectionController : MonoBehaviour
 			// per second and 60 fps this is ceil(2.5) = 3 per frame, so 300 coins take 100 frames,
 			// about 1.7 s.
 			int increment = Mathf.CeilToInt(rate * Time.deltaTime);
-			// Keeps aAmount from going below zero. It can still step past bAmount on the last
-			// frame.
-			increment = Mathf.Min(aAmount, increment);
+			// Keeps aAmount from stepping past bAmount on the last frame.
+			increment = Mathf.Min(aAmount - bAmount, increment);
 			aAmount -= increment;
 			totalCoinText.text = aAmount.ToString();
 			yield return null;
 		}
-		// Snaps to the exact target, since the last step may overshoot bAmount.
+		// Writes the exact target once more.
 		aAmount = bAmount;
 		totalCoinText.text = aAmount.ToString();
     }
