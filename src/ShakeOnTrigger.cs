@@ -18,9 +18,9 @@ public class ShakeOnTrigger : MonoBehaviour
         //The shake is now running, but lets make its intesity 0 by calling StartFadeOut() with 0 as duration;
         _shakeInstance.StartFadeOut(0);
 
-        //Set DeleteOnInactive to true so it gets automatically deleted when no longer needed.
+        //Keep DeleteOnInactive false so the shaker does not delete it while its intensity is 0.
         //this is used so we can refer the same shake instance as long as we want
-        _shakeInstance.DeleteOnInactive = true;
+        _shakeInstance.DeleteOnInactive = false;
     }
 
     private void OnTriggerEnter(Collider c)
