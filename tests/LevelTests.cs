@@ -218,11 +218,10 @@ public class LevelTests : World
         Run(1.1f);
         Assert.Equal(parked, fighter.position);
 
-        Vector3 before = fighter.position;
         game.GameOver = true;
         Reenter(vehicle);
         Run(0.5f);
-        Assert.Equal(before, fighter.position);
+        Assert.Equal(parked, fighter.position);
     }
 
     [Fact]
