@@ -43,7 +43,7 @@ public class TankSimpleAI : MonoBehaviour
 
 		transform.position += transform.forward * TankSpeed * Time.deltaTime;
 
-		if (Vector3.Distance (transform.position, WayPoints [WaypointInd].transform.position) < 1) {
+		if (Vector3.Distance (transform.position, WayPoints [WaypointInd].transform.position) < MinDistance) {
 			WaypointInd++;
 		}
 
