@@ -35,7 +35,7 @@ public class TankSimpleAI : MonoBehaviour
 		// The track texture offset grows with time, which scrolls the tracks.
 		Vector2 Offset = new Vector2 (Time.time * 1, 0);
 		Trends.material.mainTextureOffset = Offset;
-		Quaternion TempTank;
+		Quaternion NewRotation;
 
 		foreach (Transform Wheel in Wheels) {
 			Wheel.Rotate (WheelSpeed * Time.deltaTime, 0, 0);
@@ -52,8 +52,8 @@ public class TankSimpleAI : MonoBehaviour
 			WaypointInd = 0;
 			DrivingState = false;
 		}
-		TempTank = Quaternion.LookRotation (WayPoints [WaypointInd].transform.position - transform.position);
-		transform.rotation = Quaternion.Slerp (transform.rotation, TempTank, RotationSpeed * Time.deltaTime);
+		NewRotation = Quaternion.LookRotation (WayPoints [WaypointInd].transform.position - transform.position);
+		transform.rotation = Quaternion.Slerp (transform.rotation, NewRotation, RotationSpeed * Time.deltaTime);
 
 	}
 }
