@@ -15,8 +15,8 @@ using UnityEngine;
 
     private void Start() 
     {
-        StartCoroutine(ActiveFadeOut1());
-        StartCoroutine(ActiveFadeIn1());
+        StartCoroutine(ActiveFadeOut());
+        StartCoroutine(ActiveFadeIn());
     }
 
     private void Update() 
@@ -77,14 +77,14 @@ using UnityEngine;
         }
     }
 
-    IEnumerator ActiveFadeOut1()
+    IEnumerator ActiveFadeOut()
     {
         yield return new WaitForSeconds(26.0f);
         StartFadeOut = true;
         yield return null;
     }    
     
-    IEnumerator ActiveFadeIn1()
+    IEnumerator ActiveFadeIn()
     {
         yield return new WaitForSeconds(18.0f);
         StartFadeIn = true;
