@@ -10,7 +10,7 @@ public class VehicleIndicator : MonoBehaviour
     private float MoveStep;
     private float IndStartRectPosX;
     private float IndStartRectPosY;
-    private float MinimapWith;
+    private float MinimapWidth;
     private float MinimapHeight;
     
     void Start () 
@@ -18,9 +18,9 @@ public class VehicleIndicator : MonoBehaviour
         IndicatorRect = GetComponent<RectTransform>();
         // Needs an object tagged "Vehicle" at Start; without one this line throws.
         Target = GameObject.FindGameObjectWithTag("Vehicle").GetComponent<Transform>();
-        MinimapWith = MinimapRect.rect.width;
+        MinimapWidth = MinimapRect.rect.width;
         MinimapHeight = MinimapRect.rect.height;
-        IndStartRectPosX = MinimapRect.localPosition.x + MinimapWith / 2;
+        IndStartRectPosX = MinimapRect.localPosition.x + MinimapWidth / 2;
         IndStartRectPosY = MinimapRect.localPosition.y - MinimapHeight / 2;
         // Example: a minimap 200 wide with a 20-wide indicator gives MoveStep 10, so 50 world
         // units move the marker 5.
