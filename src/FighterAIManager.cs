@@ -28,8 +28,8 @@ public class FighterAIManager : MonoBehaviour
 
         if (other.gameObject.tag == "Vehicle")
         {
-            Vector3 EularAngle = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, Fighter.eulerAngles.z);
-            Fighter.transform.rotation = Quaternion.Euler(EularAngle);
+            Vector3 EulerAngle = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, Fighter.eulerAngles.z);
+            Fighter.transform.rotation = Quaternion.Euler(EulerAngle);
             Fighter.transform.position = new Vector3(SpawnPos.position.x, SpawnPos.position.y,
                 SpawnPos.position.z + this.RandSpawnPos);
             FlyingState = true;
